@@ -160,7 +160,7 @@ namespace UnityEngine
         public static void InitState(int _seed) => s_Random = new System.Random(_seed);
 
         /// <summary>Both ends included.</summary>
-        public static float Range(float _min, float _max) => _min + (_max - _min) * s_Random.Next(0x1000001) / 0x1000000f;
+        public static float Range(float _min, float _max) => _min + (_max - _min) * s_Random.Next(16777217) / 16777216f;
 
         public static int Range(int _min, int _max) => s_Random.Next(_min, _max);
     }
