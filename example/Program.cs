@@ -60,6 +60,7 @@ Show();
 
 void Show()
 {
+    Console.WriteLine();
     for (int y = Scene.c_Size - 1; y >= 0; y--)
     {
         char[] row = new char[Scene.c_Size];
@@ -86,7 +87,7 @@ public static class Scene
     public static void Build()
     {
         Grid grid = new GameObject("Grid").AddComponent<Grid>();
-        Tilemap tilemap = new GameObject("Tilemap").AddComponent<Tilemap>();
+        Tilemap tilemap = Child<Tilemap>("Tilemap", grid);
         Tile blank = new Tile();
         for (int x = 0; x < c_Size; x++)
             for (int y = 0; y < c_Size; y++)
