@@ -13,11 +13,10 @@ public class SelectTile : MonoBehaviour
         if (tile != null)
         {
             Color color = tile.color;
-            // The alpha is set on the Tile asset, so every cell using that asset dims, not just
-            // this one.
+            // The alpha is set on this cell alone, not on the Tile asset that other cells share.
             color.a = 0.8f;
-            tile.color = color;
-            m_Tilemap.RefreshTile(m_Position);
+            m_Tilemap.SetTileFlags(m_Position, TileFlags.None);
+            m_Tilemap.SetColor(m_Position, color);
         }
     }
 
@@ -28,8 +27,7 @@ public class SelectTile : MonoBehaviour
         {
             Color color = tile.color;
             color.a = 1.0f;
-            tile.color = color;
-            m_Tilemap.RefreshTile(m_Position);
+            m_Tilemap.SetColor(m_Position, color);
         }
     }
 

@@ -103,6 +103,7 @@ public class GameTests
     {
         Tilemap tilemap = Object.FindObjectOfType<Tilemap>();
         Click(35, 72);
+        tilemap.RefreshTile(new Vector3Int(0, 0, 0));
         Assert.Equal(new[] { new Vector3Int(3, 7, 0) }, Dimmed(tilemap));
         Assert.Equal(0.8f, tilemap.GetColor(new Vector3Int(3, 7, 0)).a);
         Click(55, 15);

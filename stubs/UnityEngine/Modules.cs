@@ -12,11 +12,15 @@ namespace UnityEngine.Tilemaps
         public Color color = Color.white;
     }
 
-    /// <summary>A cell is drawn with its tile's colour as it was when the cell was set or refreshed.</summary>
+    public enum TileFlags { None = 0, LockColor = 1 }
+
+    /// <summary>A cell is drawn with its tile's colour as it was when the cell was set or refreshed,
+    /// or with the colour set on the cell once its LockColor flag is cleared.</summary>
     public class Tilemap : Component
     {
         readonly Dictionary<Vector3Int, TileBase> m_Tiles = new Dictionary<Vector3Int, TileBase>();
         readonly Dictionary<Vector3Int, Color> m_Drawn = new Dictionary<Vector3Int, Color>();
+        readonly HashSet<Vector3Int> m_ColorUnlocked = new HashSet<Vector3Int>();
 
         public Bounds localBounds { get; private set; }
 
@@ -35,6 +39,20 @@ namespace UnityEngine.Tilemaps
         }
 
         public Color GetColor(Vector3Int _cell) => m_Drawn.GetValueOrDefault(_cell);
+
+        public void SetTileFlags(Vector3Int _cell, TileFlags _flags)
+        {
+            if (_flags.HasFlag(TileFlags.LockColor))
+                m_ColorUnlocked.Remove(_cell);
+            else
+                m_ColorUnlocked.Add(_cell);
+        }
+
+        public void SetColor(Vector3Int _cell, Color _color)
+        {
+            if (m_ColorUnlocked.Contains(_cell))
+                m_Drawn[_cell] = _color;
+        }
 
         /// <summary>Shrinks the bounds to the painted cells; max is exclusive.</summary>
         public void CompressBounds()
