@@ -92,18 +92,18 @@ public class SpawnManager : MonoBehaviour
         Debug.Log(m_MapPositions);
     }
 
-    public void IDied(GameObject gameObject)
+    public void IDied(GameObject _gameObject)
     {
-        if(gameObject.tag == "Player" && m_PlayerDeathsMap.ContainsKey(gameObject))
+        if(_gameObject.tag == "Player" && m_PlayerDeathsMap.ContainsKey(_gameObject))
         {
-            Debug.Log("IDied " + gameObject);
-            m_PlayerDeathsMap[gameObject]++;
+            Debug.Log("IDied " + _gameObject);
+            m_PlayerDeathsMap[_gameObject]++;
             // A player comes back after this many calls, which are counted per player, then the
             // counter starts over.
-            if(m_PlayerDeathsMap[gameObject] == m_RoundsToRespawn)
+            if(m_PlayerDeathsMap[_gameObject] == m_RoundsToRespawn)
             {
-                m_PlayerDeathsMap[gameObject] = 0;
-                gameObject.GetComponent<PlayerMovement>().Revive();
+                m_PlayerDeathsMap[_gameObject] = 0;
+                _gameObject.GetComponent<PlayerMovement>().Revive();
             }
         }
     }

@@ -115,17 +115,17 @@ public class UIManager : MonoBehaviour
     #endregion
 
     /// <summary>
-    /// m_PlayerID indexes panels in hierarchy order from GetComponentsInChildren, so IDs must match
+    /// _playerID indexes panels in hierarchy order from GetComponentsInChildren, so IDs must match
     /// that order.
     /// </summary>
-    public void UpdatePlayerResources(int m_PlayerID, int newValue)
+    public void UpdatePlayerResources(int _playerID, int newValue)
     {
-        m_PlayerUIPanels[m_PlayerID].SetResources(newValue);
+        m_PlayerUIPanels[_playerID].SetResources(newValue);
     }
 
-    public void UpdatePlayerHP(int m_PlayerID, int newValue)
+    public void UpdatePlayerHP(int _playerID, int newValue)
     {
-        m_PlayerUIPanels[m_PlayerID].SetHP(newValue);
+        m_PlayerUIPanels[_playerID].SetHP(newValue);
     }
 
 }
